@@ -1,0 +1,51 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+
+namespace LitJson
+{
+	/// <summary>
+	/// None is the default (0) of a node with no type yet.
+	/// </summary>
+	public enum JsonType
+	{
+		None,
+
+		Object,
+		Array,
+		String,
+		Int,
+		Long,
+		Double,
+		Boolean
+	}
+
+	public interface IJsonWrapper : IList, IOrderedDictionary,
+		ICollection, IDictionary
+	{
+		bool IsArray    { get; }
+		bool IsBoolean  { get; }
+		bool IsDouble   { get; }
+		bool IsInt      { get; }
+		bool IsLong     { get; }
+		bool IsObject   { get; }
+		bool IsString   { get; }
+
+		bool    GetBoolean ();
+		double  GetDouble  ();
+		int     GetInt     ();
+		JsonType GetJsonType ();
+		long    GetLong    ();
+		string  GetString  ();
+
+		void SetBoolean (bool val);
+		void SetDouble  (double val);
+		void SetInt     (int val);
+		void SetJsonType (JsonType type);
+		void SetLong    (long val);
+		void SetString  (string val);
+
+		string ToJson ();
+		void   ToJson (JsonWriter writer);
+	}
+}
