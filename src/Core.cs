@@ -420,6 +420,8 @@ public class Core : MonoBehaviour
 		this.total_hearts_GUI.text = StaticUserData.Total_heart.ToString();
 		this.store_crystals_GUI.text = StaticUserData.Total_cristals.ToString();
 		this.store_hearts_GUI.text = StaticUserData.Total_heart.ToString();
+		SaveManager.GetInstance().SM_setTotalCristals(StaticUserData.Total_cristals);
+		SaveManager.GetInstance().SM_setTotalHearts(StaticUserData.Total_heart);
 	}
 	
 	public void GiftOpen()
