@@ -390,7 +390,7 @@ public class Core : MonoBehaviour
 	
 	public void Ratry_btn()
 	{
-		if(StaticUserData.Total_heart < 1)
+		if(StaticUserData.Total_heart < 1 && !StaticUserData.IsHeartUnlim)
 		{
 			this.mc_Menu_GUI.Open_Store(1);
 			return;
