@@ -157,10 +157,10 @@ public class PlayMap : MonoBehaviour
 
 	public void BuyContinue()
 	{
-		// A continue needs at least 5 gems to be allowed.
+		// A continue costs 5 gems.
 		if(StaticUserData.Total_cristals>=5)
 		{
-			StaticUserData.Total_cristals--;
+			StaticUserData.Total_cristals-=5;
 			
 			ContinuePlay();
 		}
