@@ -104,7 +104,7 @@ public static class SongController
                     main = _second_hand_chars[k].Substring(0, _start_paren);
                 }
 
-                float notesCount = 1;
+                float notesCount = 0;
                 if (code.Length == 1)
                 {
                     notesCount = GetCountNoteInCode(code);
@@ -212,8 +212,7 @@ public static class SongController
 
                 _board.cod = code;
 
-                // Unlike the second-hand pass this starts at 0, and a code longer than 3
-                // characters takes no slots.
+                // As in the second-hand pass, a code longer than 3 characters takes no slots.
                 float notesCount = 0;
                 if (code.Length == 1)
                 {
