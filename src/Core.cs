@@ -650,9 +650,9 @@ public class Core : MonoBehaviour
 
 
 	/// <summary>
-	/// Stores a running count of isCristals entries, inclusive, at each checkpoint index. For
-	/// example, arrStoreOffset[1] holds the count over indices 0 to 75. Checkpoints past the list
-	/// end stay 0.
+	/// Stores a running count of isCristals entries before each checkpoint index, which the scan
+	/// from that index counts itself. For example, arrStoreOffset[1] holds the count over indices
+	/// 0 to 74. Checkpoints past the list end stay 0.
 	/// </summary>
 	private void InitStoreOffsets()
 	{
@@ -660,11 +660,6 @@ public class Core : MonoBehaviour
 
 		for(int i = 0; i < listStoreDatas.Count; i++)
 		{
-			if(listStoreDatas[i].isCristals)
-			{
-				id_offset ++;
-			}
-
 			if(i == 50)
 				arrStoreOffset[0] = id_offset;
 			if(i == 75)
@@ -685,6 +680,11 @@ public class Core : MonoBehaviour
 				arrStoreOffset[8] = id_offset;
 			if(i == 275)
 				arrStoreOffset[9] = id_offset;
+
+			if(listStoreDatas[i].isCristals)
+			{
+				id_offset ++;
+			}
 		}
 	}
 
