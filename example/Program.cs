@@ -9,8 +9,18 @@ public static class Program
 	{
 		Scene scene = Scene.Build();
 		Engine.Step();
+		scene.Run("help");
 		string line;
 		while (!Engine.HasQuit && (line = Console.ReadLine()) != null)
-			scene.Run(line);
+		{
+			try
+			{
+				scene.Run(line);
+			}
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+			{
+				scene.Run("help");
+			}
+		}
 	}
 }

@@ -321,7 +321,7 @@ public class Scene
 	void Scroll(float y)
 	{
 		RectTransform content = core.mc_Menu_GUI.content_screoll_ui;
-		while (content.anchoredPosition.y != y)
+		for (int i = 0; i < 10000 && content.anchoredPosition.y != y; i++)
 		{
 			float step = Math.Max(-120f, Math.Min(120f, y - content.anchoredPosition.y));
 			content.anchoredPosition = new Vector2(content.anchoredPosition.x, content.anchoredPosition.y + step);

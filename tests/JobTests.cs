@@ -397,6 +397,6 @@ public class JobTests
 		Assert.True(banner.IsOnScreen);
 		ads.BannerDestrouy();
 		Assert.Null(ads.banner1);
-		Assert.Null(AndroidAdMobController.Instance.GetBanner(banner.id));
+		Assert.False(banner.IsOnScreen);
 	}
 }

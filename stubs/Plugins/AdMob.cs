@@ -133,14 +133,12 @@ public class AndroidAdMobController : Singleton<AndroidAdMobController>
 		return banner;
 	}
 
-	public GoogleMobileAdBanner GetBanner(int id)
-	{
-		GoogleMobileAdBanner banner;
-		return banners.TryGetValue(id, out banner) ? banner : null;
-	}
-
+	// A destroyed banner leaves the screen for good.
 	public void DestroyBanner(int id)
 	{
+		GoogleMobileAdBanner banner;
+		if (banners.TryGetValue(id, out banner))
+			banner.Hide();
 		banners.Remove(id);
 	}
 

@@ -8,7 +8,6 @@ namespace UnityEngine
 	/// <summary>An orthographic camera looking along +z, on a 720x1280 screen.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 
 		/// <summary>The active camera on the object tagged MainCamera.</summary>
@@ -151,7 +150,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool playOnAwake = true;
-		float duration = 1f;
+		readonly float duration = 1f;
 		Color startColor = Color.white;
 		float startTime = float.NegativeInfinity;
 
@@ -163,8 +162,6 @@ namespace UnityEngine
 			{
 				this.owner = owner;
 			}
-
-			public float duration { get { return owner.duration; } set { owner.duration = value; } }
 
 			public Color startColor { get { return owner.startColor; } set { owner.startColor = value; } }
 		}

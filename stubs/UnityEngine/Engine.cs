@@ -263,8 +263,6 @@ namespace UnityEngine
 		public Vector2 position { get; internal set; }
 
 		public TouchPhase phase { get; internal set; }
-
-		public int fingerId { get { return 0; } }
 	}
 
 	/// <summary>One finger: Began in the frame it lands, then Moved or Stationary, then Ended.</summary>

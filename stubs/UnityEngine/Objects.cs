@@ -27,8 +27,6 @@ namespace UnityEngine
 				go.DestroyTree();
 			else if (c != null)
 				c.gameObject.Detach(c);
-			else if (obj != null)
-				obj.destroyed = true;
 		}
 
 		/// <summary>
@@ -241,8 +239,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 
 		public Transform transform { get { return gameObject.transform; } }
-
-		public string tag { get { return gameObject.tag; } }
 
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 

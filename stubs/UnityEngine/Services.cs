@@ -39,7 +39,7 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void Save()
+		static void Save()
 		{
 			List<string> lines = new List<string>();
 			foreach (var kv in Values)
