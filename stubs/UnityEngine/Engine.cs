@@ -116,7 +116,7 @@ namespace UnityEngine
 					if (call.Value > Time.time + 0.0001f)
 						continue;
 					m.invokes.Remove(call);
-					Call(m, call.Key);
+					Call(m, call.Key, true);
 				}
 				if (!m.gameObject.activeInHierarchy)
 					continue;
@@ -191,12 +191,13 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static void Call(Component target, string name)
+		// A behaviour may leave out any of the engine's messages; an Invoke must name a method.
+		internal static void Call(Component target, string name, bool invoked = false)
 		{
 			MethodInfo m = FindMethod(target.GetType(), name, 0);
 			if (m != null)
 				Call(target, m, null);
-			else if (name != "Awake" && name != "Start" && name != "Update" && name != "LateUpdate")
+			else if (invoked)
 				Console.Error.WriteLine("Invoke: no method " + name + " on " + target.GetType().Name);
 		}
 
