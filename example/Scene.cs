@@ -52,12 +52,12 @@ public class Scene
 		return t;
 	}
 
-	static Image[] Images(Transform parent, string name)
+	// The three star and three crown images, lit and unlit, that a song row and the results share.
+	static void StarImages(object target, Transform parent)
 	{
-		Image[] images = new Image[3];
-		for (int i = 0; i < 3; i++)
-			images[i] = Add<Image>(name + (i + 1), parent);
-		return images;
+		foreach (string field in new[] { "star_{0}_on", "star_{0}_off", "corona_{0}_on", "corona_{0}_off" })
+			for (int i = 1; i <= 3; i++)
+				target.GetType().GetField(string.Format(field, i)).SetValue(target, Add<Image>(string.Format(field, i), parent));
 	}
 
 	static GameObject Effect(string name)
@@ -163,11 +163,7 @@ public class Scene
 			row.songDescAds = Add<Text>("Singer", row.ads_block.transform);
 			row.play_ads_btn = Make("Play", row.ads_block.transform);
 			row.buy_ads_btn = Make("Video", row.ads_block.transform);
-			Image[] on = Images(t, "StarOn"), off = Images(t, "StarOff"), crownOn = Images(t, "CrownOn"), crownOff = Images(t, "CrownOff");
-			row.star_1_on = on[0]; row.star_2_on = on[1]; row.star_3_on = on[2];
-			row.star_1_off = off[0]; row.star_2_off = off[1]; row.star_3_off = off[2];
-			row.corona_1_on = crownOn[0]; row.corona_2_on = crownOn[1]; row.corona_3_on = crownOn[2];
-			row.corona_1_off = crownOff[0]; row.corona_2_off = crownOff[1]; row.corona_3_off = crownOff[2];
+			StarImages(row, t);
 			(i <= 7 ? menu.listSongItems : menu.listBufferSongItems).Add(row);
 		}
 		menu.heart_store_obj = Panel("HeartStore", false);
@@ -184,11 +180,7 @@ public class Scene
 		Transform t = results.transform;
 		results.songName_txt = Label("ResultSong", t);
 		results.score_txt = Label("ResultScore", t);
-		Image[] on = Images(t, "StarOn"), off = Images(t, "StarOff"), crownOn = Images(t, "CrownOn"), crownOff = Images(t, "CrownOff");
-		results.star_1_on = on[0]; results.star_2_on = on[1]; results.star_3_on = on[2];
-		results.star_1_off = off[0]; results.star_2_off = off[1]; results.star_3_off = off[2];
-		results.corona_1_on = crownOn[0]; results.corona_2_on = crownOn[1]; results.corona_3_on = crownOn[2];
-		results.corona_1_off = crownOff[0]; results.corona_2_off = crownOff[1]; results.corona_3_off = crownOff[2];
+		StarImages(results, t);
 		results.gameObject.SetActive(false);
 		Stars_GUI stars = Add<Stars_GUI>("Stars_GUI", canvas);
 		core.mc_Stars_GUI = stars;
