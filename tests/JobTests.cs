@@ -11,13 +11,6 @@ public class JobTests
 
 	static Menu_GUI menu { get { return Core.GetInstance().mc_Menu_GUI; } }
 
-	static SongItem Row(int entry)
-	{
-		SongItem found = menu.listSongItems.Find(r => ((RectTransform)r.transform).anchoredPosition.y == -110 - entry * 240);
-		Assert.NotNull(found);
-		return found;
-	}
-
 	[Fact]
 	public void Launch_loads_sheets_and_saves_opens_free_songs_and_hides_loading_once_notes_load()
 	{
@@ -39,7 +32,7 @@ public class JobTests
 		Play.Start();
 		Play.Do("scroll 1963.4");
 		Assert.Equal(7, menu.listSongItems.Count);
-		SongItem gems = Row(8), ads = Row(12), song = Row(9);
+		SongItem gems = Play.Row(8), ads = Play.Row(12), song = Play.Row(9);
 		Assert.True(gems.cristal_block.activeSelf);
 		Assert.False(gems.song_block.activeSelf);
 		Assert.True(ads.ads_block.activeSelf);
@@ -47,8 +40,8 @@ public class JobTests
 		Assert.Equal("12", ads.songNumberAds.text);
 		Assert.Equal("Tune 9", song.songName.text);
 		Play.Do("click Menu_GUI PressTab 2");
-		Assert.Equal("Tune 201", Row(0).songName.text);
-		Assert.Equal("1", Row(0).songNumber.text);
+		Assert.Equal("Tune 201", Play.Row(0).songName.text);
+		Assert.Equal("1", Play.Row(0).songNumber.text);
 	}
 
 	[Fact]

@@ -85,6 +85,14 @@ public static class Play
 		return nd;
 	}
 
+	/// <summary>The visible row of the song list that shows that store entry of the open tab.</summary>
+	public static SongItem Row(int entry)
+	{
+		SongItem found = Core.GetInstance().mc_Menu_GUI.listSongItems.Find(r => ((RectTransform)r.transform).anchoredPosition.y == -110 - entry * 240);
+		Assert.NotNull(found);
+		return found;
+	}
+
 	/// <summary>Touches a point where only the playfield lies, so the tap misses every tile.</summary>
 	public static void Miss()
 	{

@@ -45,7 +45,7 @@ public class RuleTests
 		Assert.Equal(10 + 53, SongController.listLoadedSongDatas[51].price_song);
 		Assert.Equal(10 + 283, core.GetStorePriceFromId(400));
 		Play.Do("scroll 11803.4");
-		SongItem row = core.mc_Menu_GUI.listSongItems.Find(r => ((RectTransform)r.transform).anchoredPosition.y == -110 - 53 * 240);
+		SongItem row = Play.Row(53);
 		Assert.Equal("Tune 52", row.songName.text);
 		StaticUserData.Total_cristals = 100;
 		row.OpenSong();
