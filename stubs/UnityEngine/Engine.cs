@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal static List<Component> components = new List<Component>();
 		internal static bool loaded;
 		static List<Action> later = new List<Action>();
-		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		public static bool HasQuit { get; internal set; }
 
@@ -23,13 +23,10 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in gameObjects.ToArray())
 				go.DestroyTree();
-			gameObjects.Clear();
-			components.Clear();
 			later.Clear();
 			loaded = false;
 			HasQuit = false;
 			Time.frameCount = 0;
-			Time.time = 0f;
 			Input.Clear();
 			AudioListener.volume = 1f;
 		}
@@ -80,7 +77,6 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.frameCount++;
-			Time.time = Time.frameCount / 30f;
 			Input.BeginFrame();
 			Action[] due = later.ToArray();
 			later.Clear();
@@ -179,7 +175,7 @@ namespace UnityEngine
 		/// <summary>The method found by name, private ones and those of base classes too.</summary>
 		internal static MethodInfo FindMethod(Type type, string name, int parameters)
 		{
-			string key = type.FullName + ":" + name + ":" + parameters;
+			var key = (type, name, parameters);
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found))
 				return found;
@@ -231,7 +227,7 @@ namespace UnityEngine
 	{
 		public static int frameCount { get; internal set; }
 
-		public static float time { get; internal set; }
+		public static float time { get { return frameCount / 30f; } }
 
 		public static float deltaTime { get { return 1f / 30f; } }
 

@@ -62,13 +62,12 @@ namespace UnityEngine
 		internal List<Component> components = new List<Component>();
 		internal bool isPrefab;
 		bool active = true;
-		string objectTag = "Untagged";
 
 		public int layer;
 
 		public Transform transform { get; private set; }
 
-		public string tag { get { return objectTag; } set { objectTag = value; } }
+		public string tag { get; set; } = "Untagged";
 
 		public bool activeSelf { get { return active; } }
 
