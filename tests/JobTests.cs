@@ -268,7 +268,9 @@ public class JobTests
 		Assert.Equal(string.Empty, core.heart_timer_GUI.text);
 		PlayerPrefs.SetInt("last_time", Core.UnixTimeNow() - 1000);
 		Play.Start(false);
-		Assert.Equal(33, StaticUserData.Total_heart);
+		Assert.Equal("33", core.total_hearts_GUI.text);
+		Play.Start(false);
+		Assert.Equal("33", core.total_hearts_GUI.text);
 		StaticUserData.Total_heart = 10;
 		StaticUserData.IsHeartUnlim = true;
 		Play.Wait(1.1f);
