@@ -201,9 +201,15 @@ public class Core : MonoBehaviour
 		int delta = UnixTimeNow() - SaveManager.GetInstance().SM_getLastTimeHearts();
 
 		// One heart per full 300 seconds away, with the remainder dropped. For example, 1000
-		// seconds gives 3 hearts. Offline gain is not capped at 30.
+		// seconds gives 3 hearts. Offline gain is not capped at 30. A gain saves the time, as a
+		// completed cycle below does.
 		int hearts_recur = delta / 300;
 		StaticUserData.Total_heart += hearts_recur;
+		if(hearts_recur > 0)
+		{
+			SaveManager.GetInstance().SM_setLastTimeHearts();
+			UpdateStats();
+		}
 
 		heart_timer_GUI.text = string.Empty;
 
