@@ -89,11 +89,12 @@ public class Scene
 		core.score_game_GUI.gameObject.SetActive(false);
 		core.continue_timer_GUI = Label("ContinueTimer", core.continue_panel.transform);
 		core.gift_count_GUI = Label("GiftCount", core.gift_panel.transform);
-		for (int i = 0; i < 284; i++)
+		for (int i = 0; i < 285; i++)
 		{
-			// Five free songs; gem rows at 8, 50 and 90; songs for a video every 20 rows from 12.
+			// 284 songs and one gem row, at 50, the one row tab 0 has room for; five free songs;
+			// songs for a video every 20 rows from 12.
 			StoreData sd = new StoreData();
-			sd.isCristals = i == 8 || i == 50 || i == 90;
+			sd.isCristals = i == 50;
 			sd.isAds = !sd.isCristals && i % 20 == 12;
 			sd.price_item = i < 5 || sd.isCristals ? 0 : 10 + i;
 			core.listStoreDatas.Add(sd);

@@ -30,15 +30,19 @@ public class JobTests
 	public void Tabs_and_scrolling_recycle_the_rows_and_gem_and_ad_rows_show_their_blocks()
 	{
 		Play.Start();
-		Play.Do("scroll 1963.4");
+		Play.Do("scroll 11803.4");
 		Assert.Equal(7, menu.listSongItems.Count);
-		SongItem gems = Play.Row(8), ads = Play.Row(12), song = Play.Row(9);
+		SongItem gems = Play.Row(50), ads = Play.Row(52), song = Play.Row(51);
 		Assert.True(gems.cristal_block.activeSelf);
 		Assert.False(gems.song_block.activeSelf);
 		Assert.True(ads.ads_block.activeSelf);
 		Assert.False(ads.song_block.activeSelf);
-		Assert.Equal("12", ads.songNumberAds.text);
-		Assert.Equal("Tune 9", song.songName.text);
+		Assert.Equal("52", ads.songNumberAds.text);
+		Assert.Equal("Tune 51", song.songName.text);
+		Play.Do("scroll 23043.4");
+		Assert.Equal("Tune 100", Play.Row(100).songName.text);
+		Play.Do("click Menu_GUI PressTab 1");
+		Assert.Equal("Tune 101", Play.Row(0).songName.text);
 		Play.Do("click Menu_GUI PressTab 2");
 		Assert.Equal("Tune 201", Play.Row(0).songName.text);
 		Assert.Equal("1", Play.Row(0).songNumber.text);

@@ -40,13 +40,14 @@ public class RuleTests
 	public void Store_offsets_count_each_gem_row_once_and_songs_take_the_price_of_their_row()
 	{
 		Play.Start();
-		int[] ids = { 7, 8, 49, 50, 51, 74, 75, 90, 283 };
-		Assert.Equal(new[] { 0, 1, 1, 2, 2, 2, 2, 3, 3 }, System.Array.ConvertAll(ids, core.GetStoreOffsetFromId));
-		Assert.Equal(10 + 53, SongController.listLoadedSongDatas[51].price_song);
-		Assert.Equal(10 + 283, core.GetStorePriceFromId(400));
+		int[] ids = { 49, 50, 51, 74, 75, 283 };
+		Assert.Equal(new[] { 0, 1, 1, 1, 1, 1 }, System.Array.ConvertAll(ids, core.GetStoreOffsetFromId));
+		Assert.Equal(10 + 52, SongController.listLoadedSongDatas[51].price_song);
+		Assert.Equal(10 + 284, core.GetStorePriceFromId(400));
+		Assert.Equal(5, SongController.listLoadedSongDatas.FindAll(s => s.isOpen).Count);
 		Play.Do("scroll 11803.4");
 		SongItem row = Play.Row(53);
-		Assert.Equal("Tune 52", row.songName.text);
+		Assert.Equal("Tune 53", row.songName.text);
 		StaticUserData.Total_cristals = 100;
 		row.OpenSong();
 		Assert.Equal(100 - 63, StaticUserData.Total_cristals);
