@@ -70,23 +70,33 @@ public class JobTests
 	[Fact]
 	public void Tapping_tiles_scores_plays_their_notes_recycles_them_lights_stars_and_goes_endless()
 	{
-		Play.Start();
-		Play.Song(1);
-		Play.Tap();
-		Assert.Equal("1", core.score_game_GUI.text);
-		Assert.True(core.mc_MoveCamera.IsMove());
-		Play.Tap();
-		Play.Tap();
-		Assert.Equal(new[] { "C4", "C3", "E4", "G3", "C4", "E4", "C3" }, AndroidNativeAudio.played.ConvertAll(f => Path.GetFileNameWithoutExtension(f)).ToArray());
-		float speed = core.mc_MoveCamera.GEtSpeedBeats();
-		string codes = string.Empty;
-		for (int i = 0; i < 12; i++)
-			codes += Play.Tap().cod_id + " ";
-		// The twelfth tile of the sheet is only placed once passed tiles went back to the pool.
-		Assert.Contains("J_0.5", codes);
-		Assert.True(core.mc_Stars_GUI.anim_star_2.GetBool("start"));
-		Assert.True(core.mc_PlayMap.isArcadaMode);
-		Assert.True(core.mc_MoveCamera.GEtSpeedBeats() > speed);
+		// The sheets write delays such as "0.1" with a dot, whatever the device's decimal comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("uk-UA");
+		try
+		{
+			Play.Start();
+			Play.Song(1);
+			Play.Tap();
+			Assert.Equal("1", core.score_game_GUI.text);
+			Assert.True(core.mc_MoveCamera.IsMove());
+			Play.Tap();
+			Play.Tap();
+			Assert.Equal(new[] { "C4", "C3", "E4", "G3", "C4", "E4", "C3" }, AndroidNativeAudio.played.ConvertAll(f => Path.GetFileNameWithoutExtension(f)).ToArray());
+			float speed = core.mc_MoveCamera.GEtSpeedBeats();
+			string codes = string.Empty;
+			for (int i = 0; i < 12; i++)
+				codes += Play.Tap().cod_id + " ";
+			// The twelfth tile of the sheet is only placed once passed tiles went back to the pool.
+			Assert.Contains("J_0.5", codes);
+			Assert.True(core.mc_Stars_GUI.anim_star_2.GetBool("start"));
+			Assert.True(core.mc_PlayMap.isArcadaMode);
+			Assert.True(core.mc_MoveCamera.GEtSpeedBeats() > speed);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
@@ -146,6 +156,9 @@ public class JobTests
 		Assert.True(core.mc_PlayMap.isGenerateSong);
 		Play.Miss();
 		Play.Wait(2.1f);
+		// The countdown of the first miss is over by now and must not end the second one.
+		Play.Wait(3f);
+		Assert.True(core.continue_panel.activeSelf);
 		Play.Do("click Core ShowRevardedContinueVideo");
 		Play.Wait(0.1f);
 		Assert.False(core.continue_panel.activeSelf);
