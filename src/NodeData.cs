@@ -168,9 +168,8 @@ public class NodeData : MonoBehaviour
 					
 					if(i1!=0)
 					{
-						// float.Parse follows the current culture, so the decimal separator in
-						// song data must match it.
-						float _timer=float.Parse(_fnote.Substring(0, i1));
+						// Song data writes the delay with a dot, whatever the device's culture.
+						float _timer=float.Parse(_fnote.Substring(0, i1), System.Globalization.CultureInfo.InvariantCulture);
 						
 						cascad_breake=false;
 						StartCoroutine(PlayCascadSecondHend(_note, _timer));

@@ -180,7 +180,7 @@ public static class SongController
                     // An empty pause before "(" counts as 0.
                     if (string.IsNullOrEmpty(_pausa)) { _pausa = "0"; }
 
-                    _board.time_delay_for_firsthand_notes = float.Parse(_pausa);
+                    _board.time_delay_for_firsthand_notes = float.Parse(_pausa, System.Globalization.CultureInfo.InvariantCulture);
 
                     string[] bracket_split = bracket.Split(new string[] { "." }, System.StringSplitOptions.RemoveEmptyEntries);
                     for (int h = 0; h < bracket_split.Length; h++)
