@@ -57,6 +57,8 @@ public class PlayMap : MonoBehaviour
 	
 	int ads_iteraor;
 	
+	IEnumerator counter;
+	
 	void Awake()
 	{
 		
@@ -170,7 +172,7 @@ public class PlayMap : MonoBehaviour
 	
 	public void ContinuePlay()
 	{
-		StopCoroutine( Counter() );
+		StopCoroutine( counter );
 		Core.GetInstance().continue_panel.SetActive(false);
 		
 		Core.GetInstance().mc_MoveCamera.StepDown();
@@ -199,7 +201,7 @@ public class PlayMap : MonoBehaviour
 	public void WaitToGameOver()
 	{
 		Core.GetInstance().continue_panel.SetActive(true);
-		StartCoroutine( Counter() );
+		StartCoroutine( counter=Counter() );
 	}
 	
 	IEnumerator Counter()
