@@ -133,8 +133,8 @@ public class SoundController: MonoBehaviour
         
         foreach(string t in _list_notes_id)
         {
-            // A placeholder ends the rest of the list, not just that entry.
-            if(string.IsNullOrEmpty(t) || t  == "U" || t == "empty" || t.Contains("(")) { return; }
+            // A placeholder plays nothing; the notes after it still play.
+            if(string.IsNullOrEmpty(t) || t  == "U" || t == "empty" || t.Contains("(")) { continue; }
 
     	    try
 		    {
