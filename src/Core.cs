@@ -101,7 +101,7 @@ public class Core : MonoBehaviour
 	
 	private static Core instance;
 	
-	private int five_minuts_heart;
+	private int five_minutes_heart;
 	
 	private bool isFive_minutes_active;
 	
@@ -165,13 +165,12 @@ public class Core : MonoBehaviour
 		}
 		// The alpha moves 3 units per second, so a full fade between 0 and 1 takes about a third
 		// of a second. A positive direction darkens the screen.
-		int num = -1;
+		int direction = -1;
 		if (this.isFade)
 		{
-			num = 1;
+			direction = 1;
 		}
-		Image fader = this.sp_fader;
-		fader.color = new Color(0f, 0f, 0f, fader.color.a + Time.deltaTime * (float)num * 3f);
+		this.sp_fader.color = new Color(0f, 0f, 0f, this.sp_fader.color.a + Time.deltaTime * direction * 3f);
 		// The finish event fires once, on the first frame the alpha reaches its limit. Clearing
 		// isFaderActive stops further steps.
 		if (this.isFade)
@@ -203,9 +202,9 @@ public class Core : MonoBehaviour
 		// One heart per full 300 seconds away, with the remainder dropped. For example, 1000
 		// seconds gives 3 hearts. Offline gain is not capped at 30. A gain saves the time, as a
 		// completed cycle below does.
-		int hearts_recur = delta / 300;
-		StaticUserData.Total_heart += hearts_recur;
-		if(hearts_recur > 0)
+		int hearts_offline = delta / 300;
+		StaticUserData.Total_heart += hearts_offline;
+		if(hearts_offline > 0)
 		{
 			SaveManager.GetInstance().SM_setLastTimeHearts();
 			UpdateStats();
@@ -220,27 +219,27 @@ public class Core : MonoBehaviour
 			if(StaticUserData.Total_heart < 30 && !this.isFive_minutes_active)
 			{
 				this.isFive_minutes_active = true;
-				this.five_minuts_heart = 300;
+				this.five_minutes_heart = 300;
 			}
 			else if(StaticUserData.Total_heart >= 30 && this.isFive_minutes_active)
 			{
 				this.isFive_minutes_active = false;
-				this.five_minuts_heart = 0;
+				this.five_minutes_heart = 0;
 				this.heart_timer_GUI.text = string.Empty;
 			}
 
 			if(this.isFive_minutes_active)
 			{
-				this.five_minuts_heart--;
-				TimeSpan ts = TimeSpan.FromSeconds(this.five_minuts_heart);
+				this.five_minutes_heart--;
+				TimeSpan ts = TimeSpan.FromSeconds(this.five_minutes_heart);
 				this.heart_timer_GUI.text = string.Format("{0:D2} : {1:D2}", ts.Minutes, ts.Seconds);
 
 				// Each completed 300-second cycle adds a heart and saves the time. The next launch
 				// then counts offline time from this point.
-				if(this.five_minuts_heart == 0)
+				if(this.five_minutes_heart == 0)
 				{
 					StaticUserData.Total_heart ++;
-					this.five_minuts_heart = 300;
+					this.five_minutes_heart = 300;
 					SaveManager.GetInstance().SM_setLastTimeHearts();
 					UpdateStats();
 				}
@@ -256,17 +255,17 @@ public class Core : MonoBehaviour
 
 	public void SocialShare_btn()
 	{
-		var posttitile = "My best score";
+		var posttitle = "My best score";
 		var posttext = "My record score in 'Piano Tron' " + StaticUserData.score;
 		// Russian text is used for Russian, Ukrainian and Belarusian system languages.
 		if(Application.systemLanguage == SystemLanguage.Russian || 
 		   Application.systemLanguage == SystemLanguage.Ukrainian || 
 		   Application.systemLanguage == SystemLanguage.Belarusian)
 		{
-			posttitile = "Мой рекорд";
+			posttitle = "Мой рекорд";
 			posttext = "Мой рекорд в 'Piano Tron' " + StaticUserData.score;
 		}
-		AndroidSocialGate.StartShareIntent(posttitile, posttext + " https://play.google.com/store/apps/details?id=com.DalreVia.MusicTron",string.Empty);
+		AndroidSocialGate.StartShareIntent(posttitle, posttext + " https://play.google.com/store/apps/details?id=com.DalreVia.MusicTron",string.Empty);
 	}
 	
 	public void Like_btn()
@@ -325,7 +324,7 @@ public class Core : MonoBehaviour
 		}
 	}
 	
-	public void Play_btn(int _mode_index)
+	public void Play_btn(int _id_song)
 	{
 		SoundController.GetInstance().PlaySingle(SoundController.SingleType.MENU_CLICK);
 		
@@ -338,7 +337,7 @@ public class Core : MonoBehaviour
 		}
 		//==========
 
-		this.current_song_id = _mode_index;
+		this.current_song_id = _id_song;
 		// The song only starts after the fade to black completes, through FadeFinishEvent and
 		// PlayAfterFinishAnim.
 		this.FaderHide();
