@@ -45,17 +45,17 @@ public class PlayMap : MonoBehaviour
 	Enums.SkinNode current_skin;
 	
 	int step_to_stars;
-	int curent_iterator_for_stars;
+	int current_iterator_for_stars;
 	
-	float acrade_accelerator;
+	float arcade_accelerator;
 
-	int count_chack;
+	int count_check;
 	
 	bool isGameOverLost;
 	
 	bool isOpenWindowGameOver=true;
 	
-	int ads_iteraor;
+	int ads_iterator;
 	
 	IEnumerator counter;
 	
@@ -122,11 +122,11 @@ public class PlayMap : MonoBehaviour
 		if(isPlayGame)
 		{
 			// The miss scan runs once every 10 frames.
-			count_chack++;
-			if(count_chack<10)
+			count_check++;
+			if(count_check<10)
 				return;
 			
-			count_chack=0;
+			count_check=0;
 			
 			
 			Vector2 screenPoint = new Vector2 (0f,0f);
@@ -239,7 +239,7 @@ public class PlayMap : MonoBehaviour
 	
 	public void GameOverAds()
 	{
-		ads_iteraor++;
+		ads_iterator++;
 		
 		// An ad is shown only when one is loaded and the score exceeds 5; otherwise the results
 		// screen opens straight away.
@@ -247,7 +247,7 @@ public class PlayMap : MonoBehaviour
 		{
 			Invoke("WaitForAds", 1f);
 			Core.GetInstance().hide_effect_gameover.SetActive(true);
-			ads_iteraor=0;
+			ads_iterator=0;
 		}
 		else
 		{
@@ -313,17 +313,17 @@ public class PlayMap : MonoBehaviour
 
 
 		// Lane centres are at 1/8, 3/8, 5/8 and 7/8 of the screen width.
-		Vector3 tempint = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote, 0, 0));
-		listWayPositions.Add(tempint.x);
+		Vector3 way_pos = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote, 0, 0));
+		listWayPositions.Add(way_pos.x);
 
-		tempint = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote*3, 0, 0));
-		listWayPositions.Add(tempint.x);
+		way_pos = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote*3, 0, 0));
+		listWayPositions.Add(way_pos.x);
 
-		tempint = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote*5, 0, 0));
-		listWayPositions.Add(tempint.x);
+		way_pos = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote*5, 0, 0));
+		listWayPositions.Add(way_pos.x);
 
-		tempint = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote*7, 0, 0));
-		listWayPositions.Add(tempint.x);
+		way_pos = Camera.main.ScreenToWorldPoint(new Vector3(ByTwoNote*7, 0, 0));
+		listWayPositions.Add(way_pos.x);
 		
 
 		
@@ -359,7 +359,7 @@ public class PlayMap : MonoBehaviour
 		
 		isArcadaMode=false;
 		
-		acrade_accelerator=0f;
+		arcade_accelerator=0f;
 
 		
 		Core.GetInstance().endless.SetActive(false);
@@ -391,7 +391,7 @@ public class PlayMap : MonoBehaviour
 		// Stars come every third of the song's note count; integer division gives 0 for songs of
 		// under 3 notes.
 		step_to_stars=song_size/3;
-		curent_iterator_for_stars=0;
+		current_iterator_for_stars=0;
 		
 		// Needs verse key 0 in the song dictionary.
 		Core.GetInstance().mc_MoveCamera.SetSpeedBeats(listSongNotes[last_pos_in_vert].speed);
@@ -438,7 +438,7 @@ public class PlayMap : MonoBehaviour
 	
 	public void UpCurrentClickTile()
 	{
-		curent_iterator_for_stars++;
+		current_iterator_for_stars++;
 	}
 	
 	int count_m_code;
@@ -535,13 +535,13 @@ public class PlayMap : MonoBehaviour
 		last_pos_in_song+=1;
 		
 			// Adds a star on reaching each third of the song; arcade mode allows up to 6.
-			if(curent_iterator_for_stars+2>=step_to_stars && isArcadaMode==false
-				 || (isArcadaMode==true && Core.GetInstance().mc_Stars_GUI.GetCurrentStars()<6 && curent_iterator_for_stars+2>=step_to_stars))
+			if(current_iterator_for_stars+2>=step_to_stars && isArcadaMode==false
+				 || (isArcadaMode==true && Core.GetInstance().mc_Stars_GUI.GetCurrentStars()<6 && current_iterator_for_stars+2>=step_to_stars))
 			{
-				curent_iterator_for_stars=0;
+				current_iterator_for_stars=0;
 				Core.GetInstance().mc_Stars_GUI.StarsInit();
 			}
-			if(Core.GetInstance().mc_Stars_GUI.GetCurrentStars()==3 && curent_iterator_for_stars==0)
+			if(Core.GetInstance().mc_Stars_GUI.GetCurrentStars()==3 && current_iterator_for_stars==0)
 			{
 				Invoke("EndlessEnable", 5.00f);
 			}
@@ -549,8 +549,8 @@ public class PlayMap : MonoBehaviour
 			if(isArcadaMode==true)
 			{
 				// Arcade mode speeds up by 0.02 with every tile.
-				acrade_accelerator+=0.02f;
-				Core.GetInstance().mc_MoveCamera.SetSpeedBeats(listSongNotes[last_pos_in_vert].speed+acrade_accelerator);
+				arcade_accelerator+=0.02f;
+				Core.GetInstance().mc_MoveCamera.SetSpeedBeats(listSongNotes[last_pos_in_vert].speed+arcade_accelerator);
 			}
 	}
 	
@@ -635,13 +635,13 @@ public class PlayMap : MonoBehaviour
 			_nd.line_particlesystem.gameObject.SetActive(false);
 	}
 	
-	int GetRandomWay(int _exlusiv, int _exlusiv2)
+	int GetRandomWay(int _exclusive, int _exclusive2)
 	{
 		// With both exclusions equal, 3 lanes remain; with them different, 2.
 		List<int> temp_way=new List<int>();
 		for(int i=0; i<4; i++)
 		{
-			if(i!=_exlusiv && i!=_exlusiv2)
+			if(i!=_exclusive && i!=_exclusive2)
 			{
 				temp_way.Add(i);
 			}
@@ -654,6 +654,6 @@ public class PlayMap : MonoBehaviour
 	
 	public float GetAccelerator()
 	{
-		return acrade_accelerator;
+		return arcade_accelerator;
 	}
 }
