@@ -21,7 +21,7 @@ public class MoveCamera : MonoBehaviour {
 	{
 		tr.position = new Vector3(0,  0, -10);
 		last_transforms = 1;
-		listBgs[1].position = new Vector3(0,  9.83f, listBgs[1].position.z);
+		listBgs[1].position = new Vector3(0,  distance_bg_shift, listBgs[1].position.z);
 		listBgs[0].position = new Vector3(0,  0, listBgs[0].position.z);
 	}
 	
@@ -101,18 +101,18 @@ public class MoveCamera : MonoBehaviour {
 	
 	public void SetSpeedBeats(float _spd) 
 	{
-		float perspective = (float)Screen.height /  (float)Screen.width;
-		float def_perspective = (float)16/(float)10;
-		float def_reelation_perspert = def_perspective - perspective;
-		float val_percent = def_reelation_perspert * 100 / def_perspective;
+		float perspective = (float)Screen.height /  Screen.width;
+		float def_perspective = 16f/10f;
+		float def_relation_perspective = def_perspective - perspective;
+		float val_percent = def_relation_perspective * 100 / def_perspective;
 		
-		float increace_perspective = _spd * val_percent / 100;
-		speed_beats = _spd + increace_perspective;
+		float increase_perspective = _spd * val_percent / 100;
+		speed_beats = _spd + increase_perspective;
 		
 
 	}
 	
-	public float GEtSpeedBeats() {
+	public float GetSpeedBeats() {
 		return speed_beats;
 	}
 }

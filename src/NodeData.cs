@@ -29,13 +29,13 @@ public class NodeData : MonoBehaviour
 	//Second hand
 	bool isMove;
 	public List<Transform> listSecondHandPoints=new List<Transform>();
-	int current_second_hend_point;
+	int current_second_hand_point;
 	bool isTest;
 	
-	bool cascad_breake;
+	bool cascade_break;
 	bool isFinish;
 	
-	float defoult_size_line;
+	float default_size_line;
 	
 	void Awake()
 	{
@@ -49,58 +49,58 @@ public class NodeData : MonoBehaviour
 		{
 			// While held, the top slice follows the finger's world Y; the 1.19 offset is added
 			// only after the slice is placed.
-			float tempScale = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
+			float finger_y = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
 			
-			slize_top.position=new Vector2(slize_top.position.x, tempScale);
+			slize_top.position=new Vector2(slize_top.position.x, finger_y);
 			
-			tempScale+=1.19f;
+			finger_y+=1.19f;
 			
 
 			
 			if(isTest)
 			{
-				tempScale=Camera.main.ScreenToWorldPoint(new Vector2(0f, 200f)).y+1.19f;
+				finger_y=Camera.main.ScreenToWorldPoint(new Vector2(0f, 200f)).y+1.19f;
 			}
 			
 			// Each hand point passed plays the next second-hand note (index +1, since index 0 is
 			// played on tap) and adds one point.
-			if(tempScale>=listSecondHandPoints[current_second_hend_point].position.y)
+			if(finger_y>=listSecondHandPoints[current_second_hand_point].position.y)
 			{
 				// isFinish stops repeat notes and points once the last point has been reached.
-				if(mc_Note.listSecondNotes.Count>current_second_hend_point+1 && isFinish==false)
+				if(mc_Note.listSecondNotes.Count>current_second_hand_point+1 && isFinish==false)
 				{
-					SoundController.GetInstance().PlayNoteSecondHand(mc_Note.listSecondNotes[current_second_hend_point+1].note);
+					SoundController.GetInstance().PlayNoteSecondHand(mc_Note.listSecondNotes[current_second_hand_point+1].note);
 					StaticUserData.score++;
 					Core.GetInstance().UpdateScores();
 				}
 				
-				if(listSecondHandPoints.Count>current_second_hend_point+1)
+				if(listSecondHandPoints.Count>current_second_hand_point+1)
 				{
-					current_second_hend_point++;
+					current_second_hand_point++;
 				}
 				else
 				{
 					// The hold bonus is paid only if the finger passes top_point, and isMove is
 					// cleared so it is paid once.
-					if(tempScale>top_point.position.y)
+					if(finger_y>top_point.position.y)
 					{
 						isMove=false;
 						
 						if(cod_id == "K_0.5")
 						{
-							Core.GetInstance().num_effect_3.transform.position=new Vector2(tr.position.x, tempScale);
+							Core.GetInstance().num_effect_3.transform.position=new Vector2(tr.position.x, finger_y);
 							Core.GetInstance().num_effect_3.Play();
 							StaticUserData.score+=3;
 						}
 						else if(cod_id == "KL_0.5")
 						{
-							Core.GetInstance().num_effect_5.transform.position=new Vector2(tr.position.x, tempScale);
+							Core.GetInstance().num_effect_5.transform.position=new Vector2(tr.position.x, finger_y);
 							Core.GetInstance().num_effect_5.Play();
 							StaticUserData.score+=5;
 						}
 						else if(cod_id == "J_0.5")
 						{
-							Core.GetInstance().num_effect_7.transform.position=new Vector2(tr.position.x, tempScale);
+							Core.GetInstance().num_effect_7.transform.position=new Vector2(tr.position.x, finger_y);
 							Core.GetInstance().num_effect_7.Play();
 							StaticUserData.score+=7;
 						}
@@ -135,7 +135,7 @@ public class NodeData : MonoBehaviour
 		//FirstHand
 		if(mc_Note.time_delay_for_firsthand_notes!=0)
 		{
-			StartCoroutine(PlayCascadFirstHend(mc_Note.listNotesFirstHand, mc_Note.time_delay_for_firsthand_notes));
+			StartCoroutine(PlayCascadeFirstHand(mc_Note.listNotesFirstHand, mc_Note.time_delay_for_firsthand_notes));
 		}
 		else
 		{
@@ -160,19 +160,16 @@ public class NodeData : MonoBehaviour
 				{
 					int i2=_fnote.IndexOf(")", i1);
 					
-					// len - len2 - 2 equals i2 - i1 - 1, the text strictly between the brackets.
-					int len=_fnote.Length-i1+1;
-					int len2=_fnote.Length-i2;
-					
-					string _note=_fnote.Substring(i1+1, len-len2-2);
+					// The text strictly between the brackets.
+					string _note=_fnote.Substring(i1+1, i2-i1-1);
 					
 					if(i1!=0)
 					{
 						// Song data writes the delay with a dot, whatever the device's culture.
 						float _timer=float.Parse(_fnote.Substring(0, i1), System.Globalization.CultureInfo.InvariantCulture);
 						
-						cascad_breake=false;
-						StartCoroutine(PlayCascadSecondHend(_note, _timer));
+						cascade_break=false;
+						StartCoroutine(PlayCascadeSecondHand(_note, _timer));
 					}
 					else
 					{
@@ -209,11 +206,11 @@ public class NodeData : MonoBehaviour
 	/// Groups split by ':' sound together and wait once per group; without ':', every note split by
 	/// '.' waits after it.
 	/// </summary>
-	IEnumerator PlayCascadSecondHend(string _notes, float _timer)
+	IEnumerator PlayCascadeSecondHand(string _notes, float _timer)
 	{
 		if(Core.GetInstance().mc_PlayMap.isArcadaMode)
 		{
-			float speed_song=Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
+			float speed_song=Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
 			float accelerator=Core.GetInstance().mc_PlayMap.GetAccelerator();
 			// In arcade mode the delay shrinks by the share the accelerator adds to speed.
 			// Example: speed 100, accelerator 10 gives allparts 110, koef 10, so 0.5 s becomes
@@ -257,11 +254,11 @@ public class NodeData : MonoBehaviour
 		}
 	}
 
-	IEnumerator PlayCascadFirstHend(List<string> _list_notes_id, float _timer)
+	IEnumerator PlayCascadeFirstHand(List<string> _list_notes_id, float _timer)
 	{
 		if(Core.GetInstance().mc_PlayMap.isArcadaMode)
 		{
-			float speed_song=Core.GetInstance().mc_MoveCamera.GEtSpeedBeats();
+			float speed_song=Core.GetInstance().mc_MoveCamera.GetSpeedBeats();
 			float accelerator=Core.GetInstance().mc_PlayMap.GetAccelerator();
 			float allparts=(speed_song+accelerator)*100/speed_song;
 			float timer_koef=allparts-100;
@@ -299,18 +296,18 @@ public class NodeData : MonoBehaviour
 		if(line_particlesystem==null)
 			return;
 		
-		ParticleSystemRenderer _psr=(ParticleSystemRenderer)line_particlesystem.GetComponent<ParticleSystem>().GetComponent<Renderer>();
+		ParticleSystemRenderer _psr=line_particlesystem.GetComponent<ParticleSystemRenderer>();
 		// The first length read is kept as the base so repeated calls on a pooled tile do not
 		// compound the scale.
-		if(defoult_size_line==0)
-			defoult_size_line=_psr.lengthScale;
+		if(default_size_line==0)
+			default_size_line=_psr.lengthScale;
 		
 		
 		// proc is a percentage; 100 gives 1.09 times the base length.
-		_psr.lengthScale=defoult_size_line*1.09f*proc/100;
+		_psr.lengthScale=default_size_line*1.09f*proc/100;
 	}
 	
-	public void InithandPoints()
+	public void InitHandPoints()
 	{
 		if(slize_top!=null)
 			slize_top.localPosition=new Vector2(slize_top.localPosition.x, 0.62f);
@@ -336,7 +333,7 @@ public class NodeData : MonoBehaviour
 
 		
 		// Reset because the tile is reused from the pool.
-		current_second_hend_point=0;
+		current_second_hand_point=0;
 	}
 
 	public void InitColor(Enums.SkinNode skin)

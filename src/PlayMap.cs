@@ -528,7 +528,7 @@ public class PlayMap : MonoBehaviour
 		
 		nd.mc_Note=listSongNotes[last_pos_in_vert].listFirstHand[last_pos_in_song];
 		
-		nd.InithandPoints();
+		nd.InitHandPoints();
 		nd.InitParticleLineSize(procent_scale_node);
 		nd.InitColor(current_skin);
 		

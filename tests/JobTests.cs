@@ -83,7 +83,7 @@ public class JobTests
 			Play.Tap();
 			Play.Tap();
 			Assert.Equal(new[] { "C4", "C3", "E4", "G3", "C4", "E4", "C3" }, AndroidNativeAudio.played.ConvertAll(f => Path.GetFileNameWithoutExtension(f)).ToArray());
-			float speed = core.mc_MoveCamera.GEtSpeedBeats();
+			float speed = core.mc_MoveCamera.GetSpeedBeats();
 			string codes = string.Empty;
 			for (int i = 0; i < 12; i++)
 				codes += Play.Tap().cod_id + " ";
@@ -91,7 +91,7 @@ public class JobTests
 			Assert.Contains("J_0.5", codes);
 			Assert.True(core.mc_Stars_GUI.anim_star_2.GetBool("start"));
 			Assert.True(core.mc_PlayMap.isArcadaMode);
-			Assert.True(core.mc_MoveCamera.GEtSpeedBeats() > speed);
+			Assert.True(core.mc_MoveCamera.GetSpeedBeats() > speed);
 		}
 		finally
 		{
