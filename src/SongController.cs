@@ -27,15 +27,15 @@ public static class SongController
         // GetSong relies on.
         for (int i = 1; i <= 284; i++)
         {
-            TextAsset temp = Resources.Load("Song_" + i) as TextAsset;
+            TextAsset sheet = Resources.Load("Song_" + i) as TextAsset;
 
-            if (!temp)
+            if (!sheet)
             {
                 Debug.Log("Такого уровня нету " + i);
                 return;
             }
 
-            if (string.IsNullOrEmpty(temp.text))
+            if (string.IsNullOrEmpty(sheet.text))
             {
                 Debug.Log("Такого уровня нету " + i);
                 return;
@@ -43,19 +43,19 @@ public static class SongController
 
             // A sheet is "header<>body". The header holds "singer^song". The body is JSON whose
             // "+" joins, quotes, spaces and line breaks are stripped, and ";" becomes ",".
-            string[] _splited_short_description = temp.text.Split(new string[] { "<>" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] _sheet_parts = sheet.text.Split(new string[] { "<>" }, System.StringSplitOptions.RemoveEmptyEntries);
 
-            string long_describe = _splited_short_description[1].Replace(";", ",").Replace(" ", string.Empty).Replace("\t", string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty).Replace("\\", string.Empty).Replace("\"+\"", string.Empty);
+            string sheet_body = _sheet_parts[1].Replace(";", ",").Replace(" ", string.Empty).Replace("\t", string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty).Replace("\\", string.Empty).Replace("\"+\"", string.Empty);
 
 
-            string[] names = _splited_short_description[0].Split(new string[] { "^" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] names = _sheet_parts[0].Split(new string[] { "^" }, System.StringSplitOptions.RemoveEmptyEntries);
 
 
             SongData data_song = new SongData();
             data_song.id_song = i;
             data_song.name_singer = names[0];
             data_song.name_song = names[1];
-            data_song.song_data = long_describe;
+            data_song.song_data = sheet_body;
 
             listLoadedSongDatas.Add(data_song);
         }
@@ -76,10 +76,10 @@ public static class SongController
         {
             // First pass: expand the second-hand sheet into a flat list of slots that the
             // first-hand notes take in order.
-            string t_array = data["musics"][i]["scores"][1].ToString();
-            t_array = t_array.Replace(";", ",");
+            string second_hand_scores = data["musics"][i]["scores"][1].ToString();
+            second_hand_scores = second_hand_scores.Replace(";", ",");
 
-            string[] _second_hand_chars = t_array.Split(split_chars, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] _second_hand_chars = second_hand_scores.Split(split_chars, System.StringSplitOptions.RemoveEmptyEntries);
             listCodesToNote.Clear();
 
             for (int k = 0; k < _second_hand_chars.Length; k++)
@@ -88,20 +88,17 @@ public static class SongController
                 string main = "empty";
                 string code = "U";
 
-                int _start_paren = _second_hand_chars[k].IndexOf("[");
+                int _start_code = _second_hand_chars[k].IndexOf("[");
 
-                if (_start_paren != -1)
+                if (_start_code != -1)
                 {
-                    int _end_paren = _second_hand_chars[k].IndexOf("]", _start_paren);
-
-                    int left_length = (_second_hand_chars[k].Length - _start_paren + 1);
-                    int right_length = (_second_hand_chars[k].Length - _end_paren);
+                    int _end_code = _second_hand_chars[k].IndexOf("]", _start_code);
 
                     // Takes the text between the brackets, which is end minus start minus 1
                     // characters: "A3[KM]" gives start 2, end 5 and code "KM". A "]" must follow
                     // the "[".
-                    code = _second_hand_chars[k].Substring(_start_paren + 1, (left_length - right_length) - 2);
-                    main = _second_hand_chars[k].Substring(0, _start_paren);
+                    code = _second_hand_chars[k].Substring(_start_code + 1, _end_code - _start_code - 1);
+                    main = _second_hand_chars[k].Substring(0, _start_code);
                 }
 
                 float notesCount = 0;
@@ -141,27 +138,27 @@ public static class SongController
 
             List<Note> _notes = new List<Note>();
 
-            VerseOf board = new VerseOf();
+            VerseOf verse = new VerseOf();
             int key_list = 0;
 
-            board.baseBeats = data["musics"][i]["baseBeats"].ToString();
-            board.speed = int.Parse(data["musics"][i]["speed"].ToString());
+            verse.baseBeats = data["musics"][i]["baseBeats"].ToString();
+            verse.speed = int.Parse(data["musics"][i]["speed"].ToString());
             // Called once per verse with that verse's speed.
-            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(board.speed);
-            board.id = i;
+            Core.GetInstance().mc_MoveCamera.SetSpeedBeats(verse.speed);
+            verse.id = i;
 
-            string d_array = data["musics"][i]["scores"][0].ToString();
-            d_array = d_array.Replace(";", ",");
-            string[] main_array = d_array.Split(split_chars, System.StringSplitOptions.RemoveEmptyEntries); //1 куплет
+            string first_hand_scores = data["musics"][i]["scores"][0].ToString();
+            first_hand_scores = first_hand_scores.Replace(";", ",");
+            string[] main_array = first_hand_scores.Split(split_chars, System.StringSplitOptions.RemoveEmptyEntries); //1 куплет
 
-            int counter = 0;
+            int count_m_code = 0;
 
             string bracket = string.Empty;
 
             // First-hand token form: "pause(n1.n2)[code]", "note[code]", or a bare code for a bar.
             for (int k = 0; k < main_array.Length; k++)
             {
-                Note _board = new Note();
+                Note _note = new Note();
 
                 string code = "U";
 
@@ -170,39 +167,33 @@ public static class SongController
                     int _start_bracket = main_array[k].IndexOf("(");
                     int _end_bracket = main_array[k].IndexOf(")", _start_bracket);
 
-                    int left_length = (main_array[k].Length - _start_bracket + 1);
-                    int right_length = (main_array[k].Length - _end_bracket);
+                    bracket = main_array[k].Substring(_start_bracket + 1, _end_bracket - _start_bracket - 1);
 
-                    bracket = main_array[k].Substring(_start_bracket + 1, (left_length - right_length) - 2);
-
-                    string _pausa = main_array[k].Substring(0, _start_bracket);
+                    string _pause = main_array[k].Substring(0, _start_bracket);
 
                     // An empty pause before "(" counts as 0.
-                    if (string.IsNullOrEmpty(_pausa)) { _pausa = "0"; }
+                    if (string.IsNullOrEmpty(_pause)) { _pause = "0"; }
 
-                    _board.time_delay_for_firsthand_notes = float.Parse(_pausa, System.Globalization.CultureInfo.InvariantCulture);
+                    _note.time_delay_for_firsthand_notes = float.Parse(_pause, System.Globalization.CultureInfo.InvariantCulture);
 
                     string[] bracket_split = bracket.Split(new string[] { "." }, System.StringSplitOptions.RemoveEmptyEntries);
                     for (int h = 0; h < bracket_split.Length; h++)
                     {
-                        _board.listNotesFirstHand.Add(bracket_split[h]);
+                        _note.listNotesFirstHand.Add(bracket_split[h]);
                     }
                 }
 
-                int _start_paren = main_array[k].IndexOf("[");
-                if (_start_paren != -1)
+                int _start_code = main_array[k].IndexOf("[");
+                if (_start_code != -1)
                 {
-                    int _end_paren = main_array[k].IndexOf("]", _start_paren);
+                    int _end_code = main_array[k].IndexOf("]", _start_code);
 
-                    int left_length = (main_array[k].Length - _start_paren + 1);
-                    int right_length = (main_array[k].Length - _end_paren);
-
-                    code = main_array[k].Substring(_start_paren + 1, (left_length - right_length) - 2);
+                    code = main_array[k].Substring(_start_code + 1, _end_code - _start_code - 1);
 
                     if (!main_array[k].Contains("("))
                     {
                         // With no "(" group, the text before "[" is the single first-hand note.
-                        _board.listNotesFirstHand.Add(main_array[k].Substring(0, _start_paren));
+                        _note.listNotesFirstHand.Add(main_array[k].Substring(0, _start_code));
                     }
                 }
                 else //Такт
@@ -210,7 +201,7 @@ public static class SongController
                     code = main_array[k];
                 }
 
-                _board.cod = code;
+                _note.cod = code;
 
                 // As in the second-hand pass, a code longer than 3 characters takes no slots.
                 float notesCount = 0;
@@ -240,28 +231,28 @@ public static class SongController
                 {
                     if (code != "M")
                     {
-                        _board.listSecondNotes.Add(new SecondHandNote(listCodesToNote[key_list]));
+                        _note.listSecondNotes.Add(new SecondHandNote(listCodesToNote[key_list]));
                         key_list++;
-                        counter = 0;
+                        count_m_code = 0;
                     }
 
-                    if (code == "M" && (counter % 2 == 0))
+                    if (code == "M" && (count_m_code % 2 == 0))
                     {
-                        _board.listSecondNotes.Add(new SecondHandNote(listCodesToNote[key_list]));
+                        _note.listSecondNotes.Add(new SecondHandNote(listCodesToNote[key_list]));
                         key_list++;
                     }
                 }
 
                 if (code == "M")
                 {
-                    counter++;
+                    count_m_code++;
                 }
 
-                _notes.Add(_board);
+                _notes.Add(_note);
             }
 
-            board.listFirstHand = _notes;
-            dict_verses.Add(i, board);
+            verse.listFirstHand = _notes;
+            dict_verses.Add(i, verse);
         }
 
         return dict_verses;
