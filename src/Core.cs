@@ -378,7 +378,7 @@ public class Core : MonoBehaviour
 			this.mc_Menu_GUI.UpdateMenu();
 			// A ready interstitial replaces the fade-in. Its close handler calls FaderShow
 			// afterwards.
-			if(GoogleAdMobManager.GetInstance().IsInterstitionalReady())
+			if(GoogleAdMobManager.GetInstance().IsInterstitialReady())
 			{
 				GoogleAdMobManager.GetInstance().ShowInterstitialAd(false);
 			}

@@ -10,23 +10,23 @@ public class GoogleAdMobManager : MonoBehaviour
 	
 	public GoogleMobileAdBanner banner1; 
 	
-	private bool IsInterstisialsAdReady;
+	private bool IsInterstitialAdReady;
 	
-	private bool IsInterstisialsAdOpen;
+	private bool IsInterstitialAdOpen;
 	
 	private bool IsRewardAdReady;
 	
-	const string MY_INTERSTISIALS_AD_UNIT_ID = "ca-app-pub-0000000000000000/1111111111";
+	const string MY_INTERSTITIAL_AD_UNIT_ID = "ca-app-pub-0000000000000000/1111111111";
 	
 	const string MY_REWARDED_AD_UNIT_ID = "ca-app-pub-0000000000000000/2222222222";
 	
-	private RewardType revard_type_current = RewardType.NONE;
+	private RewardType reward_type_current = RewardType.NONE;
 
 	private int reward_song_id_open;
 
-	private SongItem reward_songdata_open;
+	private SongItem reward_songitem_open;
 
-	private bool isGameOwerAds = false;
+	private bool isGameOverAds = false;
 
 	private static GoogleAdMobManager instance;
 	
@@ -46,12 +46,12 @@ public class GoogleAdMobManager : MonoBehaviour
 	private void Start()
 	{
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.Init(GoogleAdMobManager.MY_BANNERS_AD_UNIT_ID);
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.SetInterstisialsUnitID(GoogleAdMobManager.MY_INTERSTISIALS_AD_UNIT_ID);
+		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.SetInterstisialsUnitID(GoogleAdMobManager.MY_INTERSTITIAL_AD_UNIT_ID);
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.SetRewardedVideoAdUnitID(GoogleAdMobManager.MY_REWARDED_AD_UNIT_ID);
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialFailedLoading += this.OnInterstisialsFailedLoaded;
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialLoaded += this.OnInterstisialsLoaded;
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialOpened += this.OnInterstisialsOpen;
-		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialClosed += this.OnInterstisialsClosed;
+		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialFailedLoading += this.OnInterstitialFailedLoaded;
+		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialLoaded += this.OnInterstitialLoaded;
+		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialOpened += this.OnInterstitialOpen;
+		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnInterstitialClosed += this.OnInterstitialClosed;
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewardedVideoLoaded += this.HandleOnRewardedVideoLoaded;
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewardedVideoAdClosed += this.HandleOnRewardedVideoAdClosed;
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.OnRewarded += this.OnRewarded;
@@ -68,18 +68,18 @@ public class GoogleAdMobManager : MonoBehaviour
 		return false;
 	}
 
-	public bool IsInterstitionalReady()
+	public bool IsInterstitialReady()
 	{
-		if(this.IsInterstisialsAdReady)
+		if(this.IsInterstitialAdReady)
 		{
 			return true;
 		}
 		return false;
 	}
 
-	public bool IsInterstitionalOpened()
+	public bool IsInterstitialOpened()
 	{
-		if(this.IsInterstisialsAdOpen)
+		if(this.IsInterstitialAdOpen)
 		{
 			return true;
 		}
@@ -88,7 +88,7 @@ public class GoogleAdMobManager : MonoBehaviour
 
 	public void LoadInterstitialAd()
 	{
-		// With ads removed no interstitial loads, so IsInterstitionalReady stays false and the
+		// With ads removed no interstitial loads, so IsInterstitialReady stays false and the
 		// menu return uses the plain fade.
 		if(StaticUserData.isRemoveAd)
 		{
@@ -100,7 +100,7 @@ public class GoogleAdMobManager : MonoBehaviour
 	public void ShowInterstitialAd(bool isGameOver = false)
 	{
 		// Records which path the close handler should resume: game over or fade-in.
-		this.isGameOwerAds = isGameOver;
+		this.isGameOverAds = isGameOver;
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.ShowInterstitialAd();
 	}
 
@@ -159,33 +159,33 @@ public class GoogleAdMobManager : MonoBehaviour
 	{
 	}
 
-	private void OnInterstisialsLoaded()
+	private void OnInterstitialLoaded()
 	{
-		this.IsInterstisialsAdReady = true;
+		this.IsInterstitialAdReady = true;
 	}
 
-	private void OnInterstisialsFailedLoaded()
+	private void OnInterstitialFailedLoaded()
 	{
-		this.IsInterstisialsAdReady = false;
-		this.isGameOwerAds = false;
+		this.IsInterstitialAdReady = false;
+		this.isGameOverAds = false;
 		// Invoke looks the method up by its name string, so renaming LoadInterstitialAd silently
 		// stops this 10-second retry.
 		base.Invoke("LoadInterstitialAd", 10f);
 	}
 
-	private void OnInterstisialsOpen()
+	private void OnInterstitialOpen()
 	{
-		this.IsInterstisialsAdOpen = true;
+		this.IsInterstitialAdOpen = true;
 	}
 
-	private void OnInterstisialsClosed()
+	private void OnInterstitialClosed()
 	{
-		this.IsInterstisialsAdOpen = false;
-		this.IsInterstisialsAdReady = false;
+		this.IsInterstitialAdOpen = false;
+		this.IsInterstitialAdReady = false;
 
 		// The game-over flow resumes here after a game-over ad. Otherwise the screen fades back in
 		// after a menu-return ad.
-		if(this.isGameOwerAds)
+		if(this.isGameOverAds)
 		{
 			Core.GetInstance().mc_PlayMap.GameOverFinish();
 		}
@@ -197,21 +197,21 @@ public class GoogleAdMobManager : MonoBehaviour
 		// Requests the next ad right away so one is ready for the next return to the menu.
 		this.LoadInterstitialAd();
 
-		this.isGameOwerAds = false;
+		this.isGameOverAds = false;
 	}
 
 	public void ShowRewardedVideoAd(RewardType _type)
 	{
 		// The type stays set after the reward, so a later callback without a new Show repeats it.
-		this.revard_type_current = _type;
+		this.reward_type_current = _type;
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.ShowRewardedVideo();
 	}
 
 	public void ShowRewardedVideoAd(RewardType _type, int _song_id, SongItem _sngi)
 	{
-		this.revard_type_current = _type;
+		this.reward_type_current = _type;
 		this.reward_song_id_open = _song_id;
-		this.reward_songdata_open = _sngi;
+		this.reward_songitem_open = _sngi;
 		SA.Common.Pattern.Singleton<AndroidAdMobController>.Instance.ShowRewardedVideo();
 	}
 
@@ -232,21 +232,21 @@ public class GoogleAdMobManager : MonoBehaviour
 
 		// A heart reward adds 2 hearts, and a crystal reward adds 5 gems. A song reward unlocks
 		// without charging, through StoreBuy's isHardOpen. NONE grants nothing.
-		if(this.revard_type_current == RewardType.HEART)
+		if(this.reward_type_current == RewardType.HEART)
 		{
 			StaticUserData.Total_heart += 2;
 		}
-		else if(this.revard_type_current == RewardType.CRYSTALS)
+		else if(this.reward_type_current == RewardType.CRYSTALS)
 		{
 			StaticUserData.Total_cristals += 5;
 		}
-		else if(this.revard_type_current == RewardType.CONTINUE_GAME)
+		else if(this.reward_type_current == RewardType.CONTINUE_GAME)
 		{
 			Core.GetInstance().mc_PlayMap.ContinuePlay();
 		}
-		else if(this.revard_type_current == RewardType.SONG)
+		else if(this.reward_type_current == RewardType.SONG)
 		{
-			Core.GetInstance().StoreBuy(this.reward_song_id_open, this.reward_songdata_open, true);
+			Core.GetInstance().StoreBuy(this.reward_song_id_open, this.reward_songitem_open, true);
 		}
 
 		Core.GetInstance().UpdateScores();

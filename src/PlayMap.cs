@@ -243,7 +243,7 @@ public class PlayMap : MonoBehaviour
 		
 		// An ad is shown only when one is loaded and the score exceeds 5; otherwise the results
 		// screen opens straight away.
-		if(GoogleAdMobManager.GetInstance().IsInterstitionalReady() && StaticUserData.score>5)
+		if(GoogleAdMobManager.GetInstance().IsInterstitialReady() && StaticUserData.score>5)
 		{
 			Invoke("WaitForAds", 1f);
 			Core.GetInstance().hide_effect_gameover.SetActive(true);
@@ -258,7 +258,7 @@ public class PlayMap : MonoBehaviour
 	void WaitForAds()
 	{
 		// Checked again since the ad may have gone in the 1 s wait.
-		if(GoogleAdMobManager.GetInstance().IsInterstitionalReady())
+		if(GoogleAdMobManager.GetInstance().IsInterstitialReady())
 		{
 			GoogleAdMobManager.GetInstance().ShowInterstitialAd(true);
 		}

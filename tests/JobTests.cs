@@ -183,9 +183,9 @@ public class JobTests
 		Play.Miss();
 		Play.Wait(8f);
 		Play.Do("click Core BackTomenu_btn");
-		for (int i = 0; i < 30 && !GoogleAdMobManager.GetInstance().IsInterstitionalOpened(); i++)
+		for (int i = 0; i < 30 && !GoogleAdMobManager.GetInstance().IsInterstitialOpened(); i++)
 			Engine.Step();
-		Assert.True(GoogleAdMobManager.GetInstance().IsInterstitionalOpened());
+		Assert.True(GoogleAdMobManager.GetInstance().IsInterstitialOpened());
 		Assert.True(menu.gameObject.activeSelf);
 		Assert.Equal(1f, core.sp_fader.color.a, 1);
 		Play.Wait(1f);
