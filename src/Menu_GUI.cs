@@ -223,8 +223,7 @@ public class Menu_GUI : MonoBehaviour {
 		lastScrollIndex = 0;
 
 
-		List<SongItem> save ;
-		save = new List<SongItem>(listSongItems);
+		List<SongItem> save = new List<SongItem>(listSongItems);
 
 		listSongItems.Clear();
 

@@ -84,14 +84,14 @@ public class SaveManager : MonoBehaviour
 		PlayerPrefs.SetInt("last_time", Core.UnixTimeNow());
 	}
 
-	public void SM_setTotalCristals(int _cry)
+	public void SM_setTotalCristals(int _cristals)
 	{
-		PlayerPrefs.SetInt("total_cristals", _cry);
+		PlayerPrefs.SetInt("total_cristals", _cristals);
 	}
 	
-	public void SM_setTotalHearts(int _hrt)
+	public void SM_setTotalHearts(int _hearts)
 	{
-		PlayerPrefs.SetInt("total_hearts", _hrt);
+		PlayerPrefs.SetInt("total_hearts", _hearts);
 	}
 
 	public void SM_setSongsData()
@@ -103,7 +103,7 @@ public class SaveManager : MonoBehaviour
 		{
 			// Records are joined by '^' in list order, so song order must stay stable between
 			// runs.
-			result+= string.Empty + listsd[i].stars + "," + listsd[i].isOpen.ToString();
+			result+= listsd[i].stars + "," + listsd[i].isOpen.ToString();
 			result+="^";
 		}
 		

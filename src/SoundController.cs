@@ -35,7 +35,7 @@ public class SoundController: MonoBehaviour
 		LINE_EXPL,
 	}
 
-	private int counter;
+	private int loaded_count;
 
 	public static SoundController instance;
 
@@ -77,11 +77,11 @@ public class SoundController: MonoBehaviour
 
 	public void CallBackLoad(int _id)
 	{
-		counter += 1;
+		loaded_count += 1;
 
 		// The loading screen hides only on exactly the 88th callback. If fewer clips load, it
 		// stays.
-		if(counter == 88)
+		if(loaded_count == 88)
 		{
 			loading_obj.SetActive(false);
 		}
