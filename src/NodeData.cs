@@ -32,7 +32,6 @@ public class NodeData : MonoBehaviour
 	int current_second_hand_point;
 	bool isTest;
 	
-	bool cascade_break;
 	bool isFinish;
 	
 	float default_size_line;
@@ -168,7 +167,6 @@ public class NodeData : MonoBehaviour
 						// Song data writes the delay with a dot, whatever the device's culture.
 						float _timer=float.Parse(_fnote.Substring(0, i1), System.Globalization.CultureInfo.InvariantCulture);
 						
-						cascade_break=false;
 						StartCoroutine(PlayCascadeSecondHand(_note, _timer));
 					}
 					else

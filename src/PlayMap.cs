@@ -55,8 +55,6 @@ public class PlayMap : MonoBehaviour
 	
 	bool isOpenWindowGameOver=true;
 	
-	int ads_iterator;
-	
 	IEnumerator counter;
 	
 	void Awake()
@@ -239,15 +237,12 @@ public class PlayMap : MonoBehaviour
 	
 	public void GameOverAds()
 	{
-		ads_iterator++;
-		
 		// An ad is shown only when one is loaded and the score exceeds 5; otherwise the results
 		// screen opens straight away.
 		if(GoogleAdMobManager.GetInstance().IsInterstitialReady() && StaticUserData.score>5)
 		{
 			Invoke("WaitForAds", 1f);
 			Core.GetInstance().hide_effect_gameover.SetActive(true);
-			ads_iterator=0;
 		}
 		else
 		{
